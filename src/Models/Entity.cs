@@ -1,0 +1,8 @@
+namespace Veldedor.Optimus.Connector.Models
+{
+    public class Entity
+    {
+        public string Id { get; set; }
+        public string Name { get; set; }
+    }
+}
