@@ -19,7 +19,7 @@ namespace Veldedor.Optimus.Connector
         public static X509Certificate GenerateCertificate(string subjectName, out AsymmetricCipherKeyPair kp)
         {
             RsaKeyPairGenerator kpg = new RsaKeyPairGenerator();
-            kpg.Init(new KeyGenerationParameters(new SecureRandom(), 1024));
+            kpg.Init(new KeyGenerationParameters(new SecureRandom(), 2048));
             kp = kpg.GenerateKeyPair();
 
             X509V3CertificateGenerator cg = new X509V3CertificateGenerator();

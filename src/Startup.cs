@@ -14,11 +14,13 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Reflection;
+using System.Threading.Tasks;
 
 namespace Veldedor.Optimus.Connector
 {
     public class Startup
     {
+        private static readonly NLog.Logger Logger = NLog.LogManager.GetCurrentClassLogger();
         public static ICollection<Type> MiddleWares { get; set; }
 
         /// <summary> Startup constructor </summary>
@@ -65,7 +67,7 @@ namespace Veldedor.Optimus.Connector
 
             // Feature providers are added after AddMvc so they run alongside the default
             // controller discovery.
-            services.AddMvc()
+            services.AddMvc(o => o.EnableEndpointRouting = false)
                 .SetCompatibilityVersion(CompatibilityVersion.Version_2_1)
                 .ConfigureApplicationPartManager(p => features.ForEach(p.FeatureProviders.Add));
 
@@ -83,6 +85,7 @@ namespace Veldedor.Optimus.Connector
             containerBuilder.Populate(services);
             containerBuilder.RegisterModule(module);
             ApplicationContainer = containerBuilder.Build();
+            Connector = ApplicationContainer.Resolve<IConnector>();
 
             return new Autofac.Extensions.DependencyInjection.AutofacServiceProvider(ApplicationContainer);
         }
@@ -111,6 +114,19 @@ namespace Veldedor.Optimus.Connector
             }
 
             app.UseMvc();
+
+            // The platform link starts once the host listens, so the platform can call back at once.
+            app.ApplicationServices.GetRequiredService<Microsoft.Extensions.Hosting.IHostApplicationLifetime>().ApplicationStarted.Register(() => Task.Run(() =>
+            {
+                try
+                {
+                    Connector.OptimusContext.Start();
+                }
+                catch (Exception e)
+                {
+                    Logger.Error(e, "Error connecting to Optimus");
+                }
+            }));
         }
 
         public IConnector Connector { get; private set; }
