@@ -76,15 +76,16 @@ namespace Veldedor.Optimus.Connector
         }
 
         /// <summary>
-        /// Default lookup searches every entity of the type with no paging set, so
-        /// FixEntityResult-style paging in GetEntities may cut off the match; returns null when the
-        /// id is not found or the search yields nothing.
+        /// Default lookup searches every entity of the type on one page as large as can be, so
+        /// FixEntityResult-style paging in GetEntities does not cut off the match; returns null when
+        /// the id is not found or the search yields nothing.
         /// </summary>
         public virtual EntityDetail GetEntity(string entityTypeId, string entityId)
         {
             EntitySearchResult searchResult = GetEntities(new EntitySearchCriteria()
             {
-                EntityTypeId = entityTypeId
+                EntityTypeId = entityTypeId,
+                PageSize = int.MaxValue
             });
 
             var entity = searchResult?.Entities?.FirstOrDefault(x => x.Id == entityId);

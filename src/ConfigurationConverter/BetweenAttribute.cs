@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Text;
 
 namespace Veldedor.Optimus.Connector.ConfigurationConverter
@@ -22,11 +23,11 @@ namespace Veldedor.Optimus.Connector.ConfigurationConverter
         public override void ToValidationString(StringBuilder builder)
         {
             builder.Append("between:");
-            // Appending a double uses the current culture, so on a comma-decimal system 0.5 is
-            // written as "0,5", which clashes with the comma separator.
-            builder.Append(Min);
+            // Written culture-invariant, so 0.5 stays "0.5" on a comma-decimal system and does not
+            // clash with the comma separator.
+            builder.Append(Min.ToString(CultureInfo.InvariantCulture));
             builder.Append(",");
-            builder.Append(Max);
+            builder.Append(Max.ToString(CultureInfo.InvariantCulture));
         }
     }
 }

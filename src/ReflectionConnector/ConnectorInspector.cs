@@ -255,11 +255,14 @@ namespace Veldedor.Optimus.Connector.ReflectionConnector
         }
 
         /// <summary>
-        /// Unlike GetActionDataType, this does not unwrap Nullable, so an int? event parameter maps
-        /// to StringEnum.
+        /// Like GetActionDataType, this unwraps Nullable, so an int? event parameter maps to
+        /// IntegerEnum.
         /// </summary>
         private EventParameterDefinition.DataTypeEnum GetEventDataType(Type parameterType)
         {
+            Type nullableType = Nullable.GetUnderlyingType(parameterType);
+            if (nullableType != null) parameterType = nullableType;
+
             if (parameterType == typeof(int) || parameterType == typeof(short) || parameterType == typeof(ushort) ||
                 parameterType == typeof(uint) || parameterType == typeof(long))
                 return EventParameterDefinition.DataTypeEnum.IntegerEnum;

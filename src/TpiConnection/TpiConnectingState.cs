@@ -26,10 +26,10 @@ namespace Veldedor.Optimus.Connector.TpiConnection
       _logger = LoggerFactory.Create(GetType());
       _logger.LogDebug("Passing to connecting state. Error message:" + errorMessage);
      
-      // The timer can fire before ConnectionInterval is assigned on the next line; the callback
-      // does not read it.
-      _timer = new Timer(_timer_Elapsed, null, TimeSpan.FromMilliseconds(100), connectionInterval);
+      // ConnectionInterval is assigned before the timer starts, because the callback can read it
+      // through EvaluateStateChange.
       ConnectionInterval = connectionInterval;
+      _timer = new Timer(_timer_Elapsed, null, TimeSpan.FromMilliseconds(100), connectionInterval);
     }
 
     private void _timer_Elapsed(object state)
