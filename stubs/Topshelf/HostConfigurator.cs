@@ -11,10 +11,7 @@ namespace Topshelf
     {
         private readonly Dictionary<string, Action<string>> _options = new Dictionary<string, Action<string>>();
         private Func<string, Action> _startService;
-
-        public string ServiceName { get; private set; }
-        public string DisplayName { get; private set; }
-        public string Description { get; private set; }
+        private string _serviceName;
 
         public void Service<T>(Action<ServiceConfigurator<T>> configure) where T : class
         {
@@ -30,11 +27,18 @@ namespace Topshelf
         {
         }
 
-        public void SetServiceName(string name) => ServiceName = name;
+        public void SetServiceName(string name) => _serviceName = name;
 
-        public void SetDisplayName(string name) => DisplayName = name;
+        /// <summary>
+        /// A console-hosted service has no display name or description to show.
+        /// </summary>
+        public void SetDisplayName(string name)
+        {
+        }
 
-        public void SetDescription(string description) => Description = description;
+        public void SetDescription(string description)
+        {
+        }
 
         public void AddCommandLineDefinition(string name, Action<string> action) => _options[name] = action;
 
@@ -61,7 +65,7 @@ namespace Topshelf
                 Action stopService;
                 try
                 {
-                    stopService = _startService(ServiceName);
+                    stopService = _startService(_serviceName);
                 }
                 catch (Exception e)
                 {
