@@ -38,7 +38,7 @@ namespace Veldedor.Optimus.Connector
             // Valid from a week before now for a hundred years, so modest clock skew does not make
             // a fresh certificate not-yet-valid.
             cg.SetNotBefore(DateTime.Now.Subtract(new TimeSpan(7, 0, 0, 0)));
-            cg.SetSignatureAlgorithm("SHA1withRSA");
+            cg.SetSignatureAlgorithm("SHA256withRSA");
             cg.SetPublicKey(kp.Public);
             cg.AddExtension(
                 X509Extensions.AuthorityKeyIdentifier.Id,

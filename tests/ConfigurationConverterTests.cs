@@ -47,6 +47,9 @@ namespace Veldedor.Optimus.Connector.Tests
             [Configuration("Address", order: 6)]
             public IPAddress Address { get; set; }
 
+            [Configuration("Service", order: 7)]
+            public Uri Service { get; set; }
+
             public static IEnumerable<KeyValuePair<string, string>> Sites() => new Dictionary<string, string> { ["north"] = "North site", ["south"] = "South site" };
         }
 
@@ -56,7 +59,7 @@ namespace Veldedor.Optimus.Connector.Tests
         public void SettingsAreGeneratedFromTheTypeAndParsedBack()
         {
             var settings = ConfigurationBuilder.Instance.GenerateConfigurationArray<SampleConfig>();
-            Assert.Equal(new[] { "Connection interval (ms)", "Polling interval (ms)", "Name", "Ratio", "Protocol", "Site", "Hosts", "Address" }, settings.Select(s => s.Tag));
+            Assert.Equal(new[] { "Connection interval (ms)", "Polling interval (ms)", "Name", "Ratio", "Protocol", "Site", "Hosts", "Address", "Service" }, settings.Select(s => s.Tag));
             var interval = settings[0];
             Assert.Equal("5000", interval.Value);
             Assert.Equal("required|between:0,4294967295", interval.Validate);
@@ -66,7 +69,7 @@ namespace Veldedor.Optimus.Connector.Tests
             Assert.Equal(JsonConvert.SerializeObject(settings), ConfigurationBuilder.Instance.GenerateConfiguration<SampleConfig>());
 
             var config = ConfigurationBuilder.Instance.ParseConfiguration<SampleConfig>(Settings(
-                ("Polling interval (ms)", "250"), ("Ratio", "0.75"), ("Protocol", "Udp"), ("Site", "south"), ("Hosts", "a;b"), ("Address", "localhost"), ("Unknown", "x")));
+                ("Polling interval (ms)", "250"), ("Ratio", "0.75"), ("Protocol", "Udp"), ("Site", "south"), ("Hosts", "a;b"), ("Address", "localhost"), ("Service", "https://my-host.example.com/api"), ("Unknown", "x")));
             Assert.Equal(5000u, config.ConnectionInterval);
             Assert.Equal(250u, config.PollingInterval);
             Assert.Equal("unit", config.Name);
@@ -75,6 +78,7 @@ namespace Veldedor.Optimus.Connector.Tests
             Assert.Equal("south", config.Site);
             Assert.Equal(new[] { "a", "b" }, config.Hosts);
             Assert.Equal(IPAddress.Loopback, config.Address);
+            Assert.Equal("my-host.example.com", config.Service.Host);
 
             var generated = ConfigurationBuilder.Instance.GenerateConfigurationArray(config);
             Assert.Equal("a;b", generated.Single(s => s.Tag == "Hosts").Value);

@@ -46,6 +46,7 @@ namespace Veldedor.Optimus.Connector.Tests
             Assert.Equal("process-test", (string)connection["ConnectorInstanceId"]);
             Assert.Matches("^https://localhost:[0-9]+/Connector/1.0.0$", (string)connection["ConnectorUri"]);
             _platform.WaitFor("State", "\"Connected\"", _platform.WaitFor("State", "\"Connecting\""));
+            Assert.Equal("SHA-256withRSA", CertificateGenerator.GenerateCertificate("OptimusCert", out _).SigAlgName);
 
             var response = ConnectorHostFixture.Client.Send(new HttpRequestMessage(HttpMethod.Get, ConnectorUri + "/EventDefinitions"));
             Assert.Equal(HttpStatusCode.OK, response.StatusCode);

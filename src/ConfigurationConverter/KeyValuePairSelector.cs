@@ -29,7 +29,7 @@ namespace Veldedor.Optimus.Connector.ConfigurationConverter
             }
             else
             {
-                System.Diagnostics.Debug.Assert(methodInfo != null, $"Hola señor burro! The {nameof(KeyValuePairSelector)} is not being used correctly. The method \"{retrieveDataMethodName}\" on type = \"{retrieveMethodClassType.AssemblyQualifiedName}\" must return an IEnumerable<string,string>. The method currently return {methodInfo.ReturnType}");
+                System.Diagnostics.Debug.Assert(typeof(IEnumerable<KeyValuePair<string, string>>).IsAssignableFrom(methodInfo.ReturnType), $"Hola señor burro! The {nameof(KeyValuePairSelector)} is not being used correctly. The method \"{retrieveDataMethodName}\" on type = \"{retrieveMethodClassType.AssemblyQualifiedName}\" must return an IEnumerable<string,string>. The method currently return {methodInfo.ReturnType}");
             }
         }
 

@@ -115,9 +115,10 @@ namespace Veldedor.Optimus.Connector.ConfigurationConverter
             if (!Regex.IsMatch(address, "^https?:\\/\\/", RegexOptions.IgnoreCase))
                 address = "http://" + address;
 
-            // The host must be one or more runs of characters without whitespace, slash, question
-            // mark, dot, hash or hyphen, each followed by an optional dot; a path may follow.
-            var pattern = @"^(https?)://(-\.)?([^\s/?\.#-]+\.?)+(/[^\s]*)?$";
+            // The host must be runs of characters without whitespace, slash, question mark, dot,
+            // hash or hyphen, joined by a dot or by hyphens, with an optional trailing dot; a path
+            // may follow. Each run is bounded by a separator, so a failed match does not backtrack.
+            var pattern = @"^(https?)://(-\.)?[^\s/?\.#-]+((\.|-+)[^\s/?\.#-]+)*\.?(/[^\s]*)?$";
 
             return Regex.IsMatch(address, pattern, RegexOptions.IgnoreCase);
         }
