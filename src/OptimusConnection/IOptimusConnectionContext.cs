@@ -17,7 +17,7 @@ namespace Veldedor.Optimus.Connector.OptimusConnection
         int? SessionTimeout { get; set; }
         string OptimusUri { get; }
         ConnectorBridge.Proxy.Model.ConnectionInfo ConnectionInfo { get; set; }
-        void SwitchState(IOptimusConnectionState newFromOptimusCom);
+        void SwitchState(IOptimusConnectionState newState);
 
         string ConnectorInstanceId { get; }
     }

@@ -13,7 +13,7 @@ namespace Veldedor.Optimus.Connector.OptimusConnection
     public class OptimusConnectionContext : IOptimusConnectionContext
     {
         private readonly object locker = new object();
-        private IOptimusConnectionState _communicationCenter;
+        private IOptimusConnectionState _currentState;
 
         public IConnectionApiFactory ConnectionApiFactory { get; }
         public IResourcesApiFactory ResourcesApiFactory { get; }
@@ -47,40 +47,40 @@ namespace Veldedor.Optimus.Connector.OptimusConnection
         /// <summary>
         /// Disposes the old state before installing the new one.
         /// </summary>
-        public void SwitchState(IOptimusConnectionState newFromOptimusCom)
+        public void SwitchState(IOptimusConnectionState newState)
         {
             lock (locker)
             {
-                _communicationCenter?.Dispose();
-                _communicationCenter = newFromOptimusCom;
+                _currentState?.Dispose();
+                _currentState = newState;
             }
         }
 
-        public List<ActionDefinition> GetActionDefinitions() => _communicationCenter.GetActionDefinitions();
+        public List<ActionDefinition> GetActionDefinitions() => _currentState.GetActionDefinitions();
 
-        public List<CategoryDefinition> GetCategoryDefinitions() => _communicationCenter.GetCategoryDefinitions();
+        public List<CategoryDefinition> GetCategoryDefinitions() => _currentState.GetCategoryDefinitions();
 
-        public List<EntityTypeDefinition> GetEntityTypeDefinitions() => _communicationCenter.GetEntityTypeDefinitions();
+        public List<EntityTypeDefinition> GetEntityTypeDefinitions() => _currentState.GetEntityTypeDefinitions();
 
-        public List<EventDefinition> GetEventDefinitions() => _communicationCenter.GetEventDefinitions();
+        public List<EventDefinition> GetEventDefinitions() => _currentState.GetEventDefinitions();
 
-        public void Shutdown() => _communicationCenter.Shutdown();
+        public void Shutdown() => _currentState.Shutdown();
 
-        public ValidationResult ValidateConfiguration(List<Models.Configuration> configuration) => _communicationCenter.ValidateConfiguration(configuration);
+        public ValidationResult ValidateConfiguration(List<Models.Configuration> configuration) => _currentState.ValidateConfiguration(configuration);
 
-        public EntitySearchResult GetEntities(EntitySearchCriteria searchCriteria) => _communicationCenter.GetEntities(searchCriteria);
+        public EntitySearchResult GetEntities(EntitySearchCriteria searchCriteria) => _currentState.GetEntities(searchCriteria);
 
-        public EntityDetail GetEntity(string entityTypeId, string entityId) => _communicationCenter.GetEntity(entityTypeId, entityId);
+        public EntityDetail GetEntity(string entityTypeId, string entityId) => _currentState.GetEntity(entityTypeId, entityId);
 
-        public void ExecuteAction(string actionId, List<Parameter> parameters) => _communicationCenter.ExecuteAction(actionId, parameters);
+        public void ExecuteAction(string actionId, List<Parameter> parameters) => _currentState.ExecuteAction(actionId, parameters);
 
-        public Task EventsPostAsync(List<EventInstance> events) => _communicationCenter.EventsPostAsync(events);
+        public Task EventsPostAsync(List<EventInstance> events) => _currentState.EventsPostAsync(events);
 
-        public Task StatePostAsync(State state) => _communicationCenter.StatePostAsync(state);
+        public Task StatePostAsync(State state) => _currentState.StatePostAsync(state);
 
         public void Dispose()
         {
-            _communicationCenter?.Dispose();
+            _currentState?.Dispose();
         }
     }
 }

@@ -16,7 +16,7 @@ namespace Veldedor.Optimus.Connector.TpiConnection
         /// <summary>
         /// Replaces the current state; OnSwitchState is raised with the new one.
         /// </summary>
-        void SwitchState(ITpiConnectionState newFromOptimusCom);
+        void SwitchState(ITpiConnectionState newState);
         /// <summary>
         /// The interval sets how often connection attempts are made.
         /// </summary>

@@ -8,7 +8,7 @@ namespace Veldedor.Optimus.Connector.TpiConnection
   public class TpiConnectionContext : ITpiConnectionContext, IToTpi
   {
     private readonly object locker = new object();
-    private ITpiConnectionState _communicationCenter;
+    private ITpiConnectionState _currentState;
     private static readonly NLog.Logger Logger = NLog.LogManager.GetCurrentClassLogger();
 
     public EventHandler<ITpiConnectionState> OnSwitchState { get; set; }
@@ -19,23 +19,23 @@ namespace Veldedor.Optimus.Connector.TpiConnection
     /// Disposes the old state before installing the new one, stopping its timer so it cannot switch
     /// state again.
     /// </summary>
-    public void SwitchState(ITpiConnectionState newFromOptimusCom)
+    public void SwitchState(ITpiConnectionState newState)
     {
       lock (locker)
       {
-        var oldFromOptimusComType = _communicationCenter?.GetType();
+        var oldStateType = _currentState?.GetType();
 
         // Throws if the new state is null, before anything is changed.
-        Logger.Info($"Switching State: From {oldFromOptimusComType} to {newFromOptimusCom.GetType()}");
+        Logger.Info($"Switching State: From {oldStateType} to {newState.GetType()}");
 
-        _communicationCenter?.Dispose();
-        _communicationCenter = newFromOptimusCom;
+        _currentState?.Dispose();
+        _currentState = newState;
 
-        Connector.AfterSwitchingState(oldFromOptimusComType, newFromOptimusCom.GetType());
+        Connector.AfterSwitchingState(oldStateType, newState.GetType());
       }
       // Handlers and the status post run outside the lock, so a handler can switch state again
       // without deadlocking.
-      OnSwitchState?.Invoke(this, newFromOptimusCom);
+      OnSwitchState?.Invoke(this, newState);
 
       // The async post is not awaited; its failures are not seen here.
       Connector.OptimusContext.StatePostAsync(GetCurrentState());
@@ -46,17 +46,17 @@ namespace Veldedor.Optimus.Connector.TpiConnection
     /// </summary>
     public void ExecuteAction(string actionId, List<Parameter> parameters)
     {
-      _communicationCenter.ExecuteAction(actionId, parameters);
+      _currentState.ExecuteAction(actionId, parameters);
     }
 
     public EntitySearchResult GetEntities(EntitySearchCriteria searchCriteria)
     {
-      return _communicationCenter.GetEntities(searchCriteria);
+      return _currentState.GetEntities(searchCriteria);
     }
 
     public EntityDetail GetEntity(string entityTypeId, string entityId)
     {
-      return _communicationCenter.GetEntity(entityTypeId, entityId);
+      return _currentState.GetEntity(entityTypeId, entityId);
     }
 
     public void Start(TimeSpan connectionInterval)
@@ -66,6 +66,6 @@ namespace Veldedor.Optimus.Connector.TpiConnection
     /// <summary>
     /// Throws if Start has not been called.
     /// </summary>
-    public State GetCurrentState() => _communicationCenter.GetCurrentState();
+    public State GetCurrentState() => _currentState.GetCurrentState();
 	}
 }
