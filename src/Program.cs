@@ -75,10 +75,8 @@ namespace Veldedor.Optimus.Connector
 
                 });
 
-                // Converts the Topshelf exit code enum to its integer value for the process exit
-                // code.
-                int exitCodeValue = (int)Convert.ChangeType(exitCode, exitCode.GetTypeCode());
-                Environment.ExitCode = exitCodeValue;
+                // The Topshelf exit code's integer value becomes the process exit code.
+                Environment.ExitCode = (int)exitCode;
                 if (exitCode != TopshelfExitCode.Ok)
                 {
                     _logger.LogError(displayName + ". Abnormal exit: " + exitCode);
