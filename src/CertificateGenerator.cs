@@ -53,8 +53,7 @@ namespace Veldedor.Optimus.Connector
                 false,
                 new ExtendedKeyUsage(new[] { KeyPurposeID.IdKPServerAuth }));
 
-            var newCert = cg.Generate(kp.Private);
-            return newCert;
+            return cg.Generate(kp.Private);
         }
 
         public static void SaveToFile(X509Certificate newCert, AsymmetricCipherKeyPair kp, string filePath, string certAlias, string password)

@@ -62,9 +62,7 @@ namespace Veldedor.Optimus.Connector.ConfigurationConverter
 
             // item may be null, and then each property handle builds its entry without a current
             // value.
-            var option = typeConfiguration.PropertyHandles.Select(ph => ph.GenerateConfig(item)).ToArray();
-
-            return option;
+            return typeConfiguration.PropertyHandles.Select(ph => ph.GenerateConfig(item)).ToArray();
         }
 
         public string GenerateConfiguration(Type type, object item, bool force = false)
@@ -82,8 +80,7 @@ namespace Veldedor.Optimus.Connector.ConfigurationConverter
             var option = typeConfiguration.PropertyHandles.Select(ph => ph.GenerateConfig(item)).ToArray();
 
             // Same output as GenerateConfigurationArray, serialized to a JSON array.
-            var jsonText = JsonConvert.SerializeObject(option);
-            return jsonText;
+            return JsonConvert.SerializeObject(option);
         }
 
         public T ParseConfiguration<T>(IList<Setting> settings) where T : class, new()
