@@ -8,9 +8,9 @@ namespace Veldedor.Optimus.Connector.ConfigurationConverter
     {
         public int Decimals { get; set; }
 
-        public DecimalsAttribute(int nubmerOfDecimals)
+        public DecimalsAttribute(int numberOfDecimals)
         {
-            Decimals = nubmerOfDecimals;
+            Decimals = numberOfDecimals;
         }
 
         /// <summary>
